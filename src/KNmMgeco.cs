@@ -31,8 +31,8 @@ namespace KNmMgecoBD
 		private object g_data_in;
 		private object g_data_out;
 		private string g_Txterror;
-		private string g_valueA;
-		private string g_valueB;
+		private string g_servidor;
+		private string g_puerto;
 
 		public KNmMgeco()
 		{
@@ -48,7 +48,7 @@ namespace KNmMgecoBD
 		{
 			//Esta funcion es para solucionar el probmela del serverOut time out.
 			//si estuviera conectado intenta reconectarce si no que lance el error de la desconexion
-			Set_Appserver(g_valueA, g_valueB);
+			Set_Appserver(g_servidor, g_puerto);
 			// A login result of 1 is treated as failure. A lost connection during this login
 			// returns 0, so the retry then runs on the new channel anyway.
 			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -703,11 +703,11 @@ namespace KNmMgecoBD
 		/// The arguments are kept for InicializaServer. The new channel replaces the old one
 		/// without closing it.
 		/// </summary>
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string servidor, string puerto)
 		{
-			g_valueA = valueA;
-			g_valueB = valueB;
-			com = new ServiceWrapper<ServiceReference.IGatewayService>(valueA, valueB).Channel;
+			g_servidor = servidor;
+			g_puerto = puerto;
+			com = new ServiceWrapper<ServiceReference.IGatewayService>(servidor, puerto).Channel;
 		}
 
 		private void OnChannelFaulted(object sender, EventArgs e)
