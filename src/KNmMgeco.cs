@@ -495,8 +495,7 @@ namespace KNmMgecoBD
 			try
 			{
 				Object[] pDataINObjec = (Object[])pDataIN;
-				int retObject = com.GenerarRMT(pDataINObjec);
-				return retObject;
+				return com.GenerarRMT(pDataINObjec);
 
 			}
 			catch (System.ServiceModel.FaultException FaultE)
