@@ -79,21 +79,17 @@ namespace KNmMgecoBD
 			{
 				InicializaServer();
 				// Retried once only: if the second call fails, the exception escapes this catch
-				// unconverted, not as a COMException. Applying updates twice can repeat them if
-				// the first call reached the server.
+				// unconverted, not as a COMException. A timeout is not retried, because the first
+				// call may already have applied the delta on the server.
 				object oresult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 				if (oresult == null)
 					return DBNull.Value;
 				return oresult;
 			}
 
-			catch (System.TimeoutException)
+			catch (System.TimeoutException VarTime)
 			{
-				InicializaServer();
-				object oresult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				if (oresult == null)
-					return DBNull.Value;
-				return oresult;
+				throw new COMException(VarTime.GetType().FullName + Message);
 			}
 
 			catch (Exception VarEx)
@@ -571,23 +567,17 @@ namespace KNmMgecoBD
 				int m_Num;
 				Object[] pDataINObjec2;
 				// The input is cast again because the variable from the try block is out of scope
-				// here; the retry sends the same array.
+				// here; the retry sends the same array. A timeout is not retried, because the
+				// statement may already have run on the server.
 				pDataINObjec2 = (Object[])pDataIN;
 				m_Num = com.EjecutarSQL(pDataINObjec2, out pDataOUTObjec, out pStError);
 				pDataOUT = pDataOUTObjec;
 				return m_Num;
 			}
 
-			catch (System.TimeoutException)
+			catch (System.TimeoutException VarTime)
 			{
-				InicializaServer();
-				Object[] pDataOUTObjec;
-				int m_Num;
-				Object[] pDataINObjec2;
-				pDataINObjec2 = (Object[])pDataIN;
-				m_Num = com.EjecutarSQL(pDataINObjec2, out pDataOUTObjec, out pStError);
-				pDataOUT = pDataOUTObjec;
-				return m_Num;
+				throw new COMException(VarTime.GetType().FullName + "  " + Message);
 			}
 			catch (Exception VarEx)
 			{

@@ -186,27 +186,37 @@ namespace KNmMgecoBD.Tests
 			PerderConexion();
 			object salida;
 			string error;
-			Assert.Equal(1, Llamadas.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error));
-			Assert.Equal(new object[] { "SELECT 1" }, salida);
+			Assert.Equal(1, Llamadas.Progreso(new object[] { "NM001" }, out salida, out error));
+			Assert.Equal(new object[] { "NM001" }, salida);
 		}
 
+		/// <summary>
+		/// Under Mono a lost connection shows as a timeout, which writes must not resend.
+		/// </summary>
 		[Fact]
 		public void LostConnection_OtherCallsReportIt()
 		{
-			Login();
-			PerderConexion();
 			object salida;
-			Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente",
-				Assert.Throws<COMException>(() => Llamadas.Generic(new object[] { 1 }, out salida)).Message);
-			foreach (Llamada llamada in new Llamada[] { Llamadas.Procesar, Llamadas.ProgramLogin })
+			string error;
+			int errores;
+			foreach (Action llamada in new Action[] { () => Llamadas.Generic(new object[] { 1 }, out salida),
+				() => AppServer.AS_ApplyUpdates("dspNinguno", new byte[] { 1 }, -1, out errores, ref ownerData),
+				() => Llamadas.EjecutarSQL(new object[] { "UPDATE CLIENTES SET ACTIVO = 1" }, out salida, out error) })
 			{
-				Llamadas.Set_Appserver("localhost", puerto.ToString());
 				Login();
 				PerderConexion();
-				string error;
+				Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente",
+					Assert.Throws<COMException>(llamada).Message);
+				Llamadas.Set_Appserver("localhost", puerto.ToString());
+			}
+			foreach (Llamada llamada in new Llamada[] { Llamadas.Procesar, Llamadas.ProgramLogin })
+			{
+				Login();
+				PerderConexion();
 				Assert.Equal(0, llamada(new object[] { "ana", "clave" }, out salida, out error));
 				Assert.Equal(0, salida);
 				Assert.NotEmpty(error);
+				Llamadas.Set_Appserver("localhost", puerto.ToString());
 			}
 		}
 	}
