@@ -689,13 +689,15 @@ namespace KNmMgecoBD
 		
 
 		/// <summary>
-		/// The arguments are kept for InicializaServer. The new channel replaces the old one
-		/// without closing it.
+		/// The arguments are kept for InicializaServer. The old channel is aborted before the new
+		/// one replaces it.
 		/// </summary>
 		public void Set_Appserver(string servidor, string puerto)
 		{
 			g_servidor = servidor;
 			g_puerto = puerto;
+			if (com != null)
+				((IClientChannel)com).Abort();
 			com = new ServiceWrapper<ServiceReference.IGatewayService>(servidor, puerto).Channel;
 		}
 
